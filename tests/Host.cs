@@ -35,6 +35,15 @@ static class Host
         return visual;
     }
 
+    // Equips such armour, as the game does, and tells whether its material was swapped.
+    public static bool Equipped(string name, string material, int itemId)
+    {
+        var source = Material(material);
+        var armour = Visual<ArmorVisuals>(name, source, itemId);
+        new CharacterVisuals().EquipVisuals(EquipmentSlot.EquipmentSlotIDs.Head, armour);
+        return MaterialOf(armour) != source;
+    }
+
     public static Material MaterialOf(ItemVisual visual) => visual.GetComponentsInChildren<Renderer>(true)[0].sharedMaterials[0];
 
     public static ItemVisual Retrieve(string path, Item item) => path switch
