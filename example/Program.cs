@@ -1,4 +1,4 @@
-// The start: plays the loader's part (it creates the three plug-ins) and the game's part for one item.
+// Plays the loader's part (it creates the three plug-ins) and the game's part for one item.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -3,7 +3,7 @@ using Xunit;
 
 public class PaddedCamoTests
 {
-    // Job 1, with the rule that picks each id's textures and material.
+    // The start, with the rule that picks each id's textures and material.
     [Theory]
     [InlineData(3000010, "mat_cha_paddedArmor_01", "PaddedColor", "PaddedSurface")]
     [InlineData(3000039, "mat_cha_scavengerArmorBeige", "LooterColor", "LooterSurface")]
