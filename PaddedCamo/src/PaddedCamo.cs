@@ -42,17 +42,17 @@ public sealed class PaddedCamo:BaseUnityPlugin{
   int id=__result.GetItemIDFromName();if(id<=0)id=__result.ItemID;
   // When an item is given, a visual whose id differs from it is left alone.
   if(__0&&__0.ItemID!=id)return;
-  bool mask=id==LooterMask||id==LooterArmor,boots=id==ScavengerBoots;
-  if(!mask&&!boots&&System.Array.IndexOf(PaddedItems,id)<0)return;
-  string material=mask?"mat_cha_scavengerArmorBeige":boots?"mat_cha_scavengerArmor":"mat_cha_paddedArmor";
+  bool looter=id==LooterMask||id==LooterArmor,boots=id==ScavengerBoots;
+  if(!looter&&!boots&&System.Array.IndexOf(PaddedItems,id)<0)return;
+  string material=looter?"mat_cha_scavengerArmorBeige":boots?"mat_cha_scavengerArmor":"mat_cha_paddedArmor";
   foreach(Renderer renderer in __result.GetComponentsInChildren<Renderer>(true)){
    Material[]materials=renderer.sharedMaterials;bool changed=false;
    for(int i=0;i<materials.Length;i++){Material source=materials[i];
     if(source&&!PrivateMaterials.Contains(source)&&source.name.StartsWith(material,System.StringComparison.OrdinalIgnoreCase)){
      Material finish;
      if(!Finishes.TryGetValue(source,out finish)){finish=new Material(source){name=material+" (Padded Camo)"};
-     finish.SetTexture("_MainTex",mask?looterColor:boots?scavengerColor:paddedColor);
-     finish.SetTexture("_GenTex",mask?looterSurface:boots?scavengerSurface:paddedSurface);
+     finish.SetTexture("_MainTex",looter?looterColor:boots?scavengerColor:paddedColor);
+     finish.SetTexture("_GenTex",looter?looterSurface:boots?scavengerSurface:paddedSurface);
      foreach(string key in new[]{"_DETAIL","_DETAIL_ALBEDO","_DETAIL_MASK","_DETAIL_MULX2","_DETAIL_TEXTURED","_SPEC_COLOR"})finish.DisableKeyword(key);
      finish.EnableKeyword("_NORMALMAP");
      finish.EnableKeyword("_SPECGLOSSMAP");
